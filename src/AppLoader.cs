@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Crosstales.FB;
 using I2.Loc;
-using SmartLocalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -57,7 +55,7 @@ public class AppLoader : MonoBehaviour
     private IEnumerator WaitForLoad()
     {
         // Despite the name, this waits 0.1 s between polls of the download and request flags.
-        WaitForSeconds WFS25ms = new WaitForSeconds(0.1f, true);
+        WaitForSeconds WFS25ms = new WaitForSeconds(0.1f);
 
         TargetProgress = 5;
 
@@ -74,7 +72,6 @@ public class AppLoader : MonoBehaviour
                 if (!WebDataDownloader.DownloadedDataExists(WebSettings.unitsDataPath))
                 {
                     CheckingInternetPopup.Instance.CheckInternetStatus();
-                    GameSettings.Instance.unitsData[0].Level = 1;
                     yield break;
                 }
                 Debug.Log("No internet - Local Multiplayer Only");
@@ -255,8 +252,8 @@ public class AppLoader : MonoBehaviour
         // bar close about 28% per frame, faster than the remaining bar.
         progressBar.sizeDelta = Vector2.Lerp(progressBar.sizeDelta, new Vector2(_targetProgess / 100 * width, progressBar.sizeDelta.y), .15f);
         // The remaining bar holds the complement, width minus filled width, and eases only its
-        // height component.
-        remainingBar.sizeDelta = Vector2.Lerp(remainingBar.sizeDelta, new Vector2(remainingBar.sizeDelta.x, width - (_targetProgess / 100 * width)), .15f);
+        // width component.
+        remainingBar.sizeDelta = Vector2.Lerp(remainingBar.sizeDelta, new Vector2(width - (_targetProgess / 100 * width), remainingBar.sizeDelta.y), .15f);
         progressBar.sizeDelta = Vector2.Lerp(progressBar.sizeDelta, new Vector2(_targetProgess / 100 * width, progressBar.sizeDelta.y), .15f);
         loadingFollow.ForceUpdate();
     }

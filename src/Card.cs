@@ -265,15 +265,16 @@ public class Card : MonoBehaviour
     
     /// <summary>
     /// Shows cards owned minus the amount not yet counted in, e.g. 8 owned and 3 pending shows
-    /// "5/10".
+    /// "5/10", and fills the bar to the same fraction.
     /// </summary>
     private void SetProgressBarText(int countToSubstract)
     {
         progressBarText.text = (ud.cards - countToSubstract) + "/" + ud.GetNextLevelData().requiredCards;
+        SetProgressBarPercentage(CalculateProgressBarPercentage(countToSubstract));
     }
 
     /// <summary>
-    /// Jumps the text to the full total when the count-up is skipped.
+    /// Jumps the text and the bar to the full total when the count-up is skipped.
     /// </summary>
     public void SetFinalCount()
     {

@@ -323,11 +323,11 @@ public class UnitMenuSettings : MonoBehaviour
                 ussCardsGO.SetActive(false);
                 ussExpGO.SetActive(false);
 
-                // The try button's listeners are added without clearing old ones first, so every
-                // Init with tryMe adds another set.
+                // The try button drops the listeners of an earlier Init before adding its own.
                 if (tryMe)
                 {
                     tryButton.gameObject.SetActive(true);
+                    tryButton.onClick.RemoveAllListeners();
                     tryButton.onClick.AddListener(() => { selectionScreen.SelectUnit(unitData.uniqueID); });
                     tryButton.onClick.AddListener(() => { selectionScreen.ShowAdBeforeGame(); });
                     tryButton.onClick.AddListener(() => { Singleton<AudioManager>.Instance.PlayEffect(Singleton<AudioMenu>.Instance.buttonPlay, false); });
@@ -393,11 +393,12 @@ public class UnitMenuSettings : MonoBehaviour
             playButton.onClick.AddListener(() => { Singleton<AudioManager>.Instance.PlayEffect(Singleton<AudioMenu>.Instance.buttonPlay, false); });
         }
 
-        // Locked units still take taps so they can show the chest-unlock hint; this adds a
-        // listener on every Init that meets the rule.
+        // Locked units still take taps so they can show the chest-unlock hint; the listeners of
+        // an earlier Init are dropped first.
         if (data.Level == 1 && data.cards == 0 && messageText != null && !Singleton<GameSettings>.Instance.isLocalGameOnly)
         {
             unitButton.enabled = true;
+            unitButton.onClick.RemoveAllListeners();
             unitButton.onClick.AddListener(() => { ShowUnlockFromChestText(); });
         }
         
@@ -685,8 +686,7 @@ public class UnitMenuSettings : MonoBehaviour
     }
     
     /// <summary>
-    /// Stops any tracked animation before starting again; the new coroutine is not stored, so the
-    /// reference is only cleared, not replaced.
+    /// Stops any tracked animation before starting again, and tracks the new one.
     /// </summary>
     public void PlayLevelUpAnimation(float delay = 0f)
     {
@@ -698,7 +698,7 @@ public class UnitMenuSettings : MonoBehaviour
             levelUpAnimCoroutine = null;
         }
 
-        StartCoroutine(IE_LevelUpAnim(delay));
+        levelUpAnimCoroutine = StartCoroutine(IE_LevelUpAnim(delay));
         Singleton<AudioManager>.Instance.PlayEffect(Singleton<AudioMenu>.Instance.charLevelUp);
     }
     

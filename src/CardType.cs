@@ -1,0 +1,11 @@
+public enum CardType
+{
+    Common,
+    Rare,
+    Epic,
+    Coins,
+    Gems,
+    Consumable,
+    Multiplayer,
+    Count
+}

@@ -1,0 +1,11 @@
+public enum Consumables
+{
+    Shield,
+    Freeze,
+    Barrel,
+    Bomb,
+    Heal,
+    Speed,
+    Magnet,
+    Lightning
+}

@@ -1,0 +1,5 @@
+public enum TutorialState
+{
+    NotDone,
+    Done
+}

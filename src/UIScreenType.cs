@@ -1,0 +1,6 @@
+public enum UIScreenType
+{
+    UnitSelection,
+    UpgradeScreen,
+    Shop
+}
