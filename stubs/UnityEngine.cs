@@ -263,7 +263,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value); }
         }
 
         public int childCount
@@ -358,11 +357,6 @@ namespace UnityEngine
     public class WWWForm
     {
         internal Dictionary<string, string> fields = new Dictionary<string, string>();
-
-        public void AddField(string fieldName, string value)
-        {
-            fields[fieldName] = value;
-        }
 
         public void AddField(string fieldName, int value)
         {
