@@ -18,32 +18,21 @@ public class SoundTests : EngineTest
     }
 
     [Fact]
-    public void ChestAnimationEventsPlayTheChestSounds()
+    public void ChestAnimationEventsPlayTheChestSoundsAndNothingWithoutAnAudioMenu()
     {
         AudioManager manager = Add<AudioManager>();
         AudioMenu menu = Add<AudioMenu>();
         GameObject chest = new GameObject("Chest");
         chest.AddComponent<ChestSoundController>();
 
-        chest.SendMessage("StepSound");
-        chest.SendMessage("UhmSound");
-        chest.SendMessage("DropSound");
-
-        Assert.Equal(new[] { menu.chestStep.clip, menu.chestUhm.clip, menu.chestDrop.clip }, manager.effectsSource.played);
-    }
-
-    [Fact]
-    public void ChestAnimationEventsPlayNothingWithoutAnAudioMenu()
-    {
-        AudioManager manager = Add<AudioManager>();
-        GameObject chest = new GameObject("Chest");
-        chest.AddComponent<ChestSoundController>();
-
-        chest.SendMessage("StepSound");
-        chest.SendMessage("UhmSound");
-        chest.SendMessage("DropSound");
-
-        Assert.Empty(manager.effectsSource.played);
+        foreach (bool withMenu in new[] { true, false })
+        {
+            chest.SendMessage("StepSound");
+            chest.SendMessage("UhmSound");
+            chest.SendMessage("DropSound");
+            Assert.Equal(new[] { menu.chestStep.clip, menu.chestUhm.clip, menu.chestDrop.clip }, manager.effectsSource.played);
+            Object.Destroy(menu.gameObject);
+        }
         Assert.DoesNotContain("Error", log.ToString());
     }
 
