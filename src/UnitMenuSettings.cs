@@ -618,10 +618,14 @@ public class UnitMenuSettings : MonoBehaviour
             UpdateExpProgress(expProgress);
 
             // A card view opened from a chest never marks the unit upgradeable, even with enough
-            // cards.
+            // cards; a unit short of cards is marked not upgradeable again.
             if (cardsProgress == 1f && type != InitType.chestOpen)
             {
                 isUpgradeable = true;
+            }
+            else
+            {
+                isUpgradeable = false;
             }
         }
         else if (type == InitType.upgradeScreen)

@@ -88,6 +88,11 @@ public class UnitCardTests : PanelTest
         Assert.Equal("00h 01m 30s", panel.timer.timerText.text);
         Frames(1.05f);
         Assert.Equal("00h 01m 29s", panel.timer.timerText.text);
+
+        jordan.Level = 2;
+        jordan.newLevel = jordan.upgradeCompleteTime = jordan.cards = 0;
+        panel.Init(jordan, InitType.unitSelection);
+        Assert.False(panel.upgradeButton.gameObject.activeSelf);
     }
 
     [Fact]
