@@ -54,8 +54,8 @@ public class AppLoader : MonoBehaviour
 
     private IEnumerator WaitForLoad()
     {
-        // Despite the name, this waits 0.1 s between polls of the download and request flags.
-        WaitForSeconds WFS25ms = new WaitForSeconds(0.1f);
+        // Waits 0.1 s between polls of the download and request flags.
+        WaitForSeconds WFS100ms = new WaitForSeconds(0.1f);
 
         TargetProgress = 5;
 
@@ -91,7 +91,7 @@ public class AppLoader : MonoBehaviour
         // on it.
         while (!WebDataDownloader.downloadFinished)
         {
-            yield return WFS25ms;
+            yield return WFS100ms;
         }
 
         // Any download error stops loading and shows the maintenance check instead of using
@@ -153,7 +153,7 @@ public class AppLoader : MonoBehaviour
         // request.
         while (!DatabaseHandler.Instance.requestFinished)
         {
-            yield return WFS25ms;
+            yield return WFS100ms;
         }
 
         // Both flags are checked after the request finishes; either one failing ends loading with
@@ -180,7 +180,7 @@ public class AppLoader : MonoBehaviour
 
         while (!DatabaseHandler.Instance.requestFinished)
         {
-            yield return WFS25ms;
+            yield return WFS100ms;
         }
 
         DatabaseHandler.Instance.RequestBossRewards();
@@ -188,7 +188,7 @@ public class AppLoader : MonoBehaviour
         // Waits until the boss rewards flag turns true; if it never does, loading stalls here.
         while (!DatabaseHandler.Instance.waitingForReceiveBossRewards)
         {
-            yield return WFS25ms;
+            yield return WFS100ms;
         }
 
         yield return StartCoroutine(DatabaseHandler.Instance.IE_RequestChestData());
