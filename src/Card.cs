@@ -230,7 +230,6 @@ public class Card : MonoBehaviour
     private IEnumerator IE_AnimateProgressBar()
     {
         float duration = 1.5f;
-        float t = 0f;
         
         float toSubstract = cd.count;
 
@@ -242,7 +241,6 @@ public class Card : MonoBehaviour
             toSubstract = Mathf.Max(0f, toSubstract);
             SetProgressBarText(Mathf.RoundToInt(toSubstract));
             
-            t += Time.deltaTime;
             yield return null;
         }
     }
@@ -259,8 +257,7 @@ public class Card : MonoBehaviour
     private float CalculateProgressBarPercentage(int countToSubstract)
     {
         var maxCount = Mathf.Min(ud.cards - countToSubstract, ud.GetNextLevelData().requiredCards);
-        float percent = (float)maxCount / (float) ud.GetNextLevelData().requiredCards;
-        return percent;
+        return (float)maxCount / ud.GetNextLevelData().requiredCards;
     }
     
     /// <summary>
@@ -278,7 +275,7 @@ public class Card : MonoBehaviour
     /// </summary>
     public void SetFinalCount()
     {
-        SetProgressBarText(Mathf.RoundToInt(0));
+        SetProgressBarText(0);
     }
 
     /// <summary>
