@@ -215,7 +215,6 @@ public class UnitMenuSettings : MonoBehaviour
 
         unitNameText.color = textColor;
         rarityText.color = textColor;
-        rarityText.color = textColor;
         levelNameText.color = textColor;
         nameBackground.color = nameBackgroundColor;
 
@@ -599,7 +598,7 @@ public class UnitMenuSettings : MonoBehaviour
         float exp = unitData.exp;
         if (exp > ld.requiredExp)
         {
-            exp = (float)ld.requiredExp;
+            exp = ld.requiredExp;
         }
 
         if (type == InitType.unitSelection || type == InitType.chestOpen || type == InitType.afterscreen)
@@ -611,8 +610,8 @@ public class UnitMenuSettings : MonoBehaviour
 
             // Both ratios are clamped to 0..1 because cards and exp can exceed the requirement;
             // only an exact 1 turns the bar green and marks the unit upgradeable.
-            float cardsProgress = Mathf.Clamp((float)unitData.cards / (float)ld.requiredCards, 0f, 1f);
-            float expProgress = Mathf.Clamp((float)exp / (float)ld.requiredExp, 0f, 1f);
+            float cardsProgress = Mathf.Clamp((float)unitData.cards / ld.requiredCards, 0f, 1f);
+            float expProgress = Mathf.Clamp(exp / ld.requiredExp, 0f, 1f);
             
             UpdateCardsProgress(cardsProgress);
             UpdateExpProgress(expProgress);
