@@ -648,8 +648,6 @@ public class UnitMenuSettings : MonoBehaviour
                 string formatting = "0.#";
                 string green = Functions.ColorToHexString(Color.green);
                 UnitLevelData curLevelData = unitData.GetCurrentLevelData();
-                usAttackValue.text = (curLevelData.damage* 10f).ToString();
-                usHealthValue.text = (curLevelData.health * 10f).ToString();
 
                 // Shows the current value times ten, plus a green gain for the next level only
                 // when that value goes up.
